@@ -273,8 +273,8 @@ namespace Renravik.WinForms
           // shows "left". These keys must match the names given to imageList1 in
           // InitializeComponent.
           return string.IsNullOrEmpty(folderPair.SourceFolder.JunctionPointTarget)
-            ? "left"
-            : "right";
+            ? "right"
+            : "left";
         };
 
         junctionDirectionColumn.Width = 18;

@@ -7,15 +7,6 @@ using System.IO;
 
 namespace Renravik.Gaming.Utils.Yasm
 {
-    #region Delegates
-
-    public delegate void FileCloneErrorEventHandler(object sender, FileCloneErrorEventArgs e);
-    public delegate void FileCloneJobCompletedEventHandler(object sender, DirectoryCloneEventArgs e);
-    public delegate void FileCloneTaskCompletedEventHandler(object sender, DirectoryCloneEventArgs e);
-    public delegate void FileCloneTaskStartedEventHandler(object sender, DirectoryCloneEventArgs e);
-
-    #endregion
-
     #region Classes
 
     public class DirectoryCloneEventArgs : EventArgs
@@ -291,7 +282,8 @@ namespace Renravik.Gaming.Utils.Yasm
             if (JunctionPoint.Exists(Parameters.DestinationFolder))
                 JunctionPoint.Delete(Parameters.DestinationFolder);
 
-            // Create sub folders
+            // Create the destination folder and its sub folders
+            Directory.CreateDirectory(Parameters.DestinationFolder);
             string[] directories = Directory.GetDirectories(Parameters.SourceFolder.Path, "*", SearchOption.AllDirectories);
 
             // Cancellation is checked only between items and steps. A cancelled run leaves the
@@ -361,7 +353,8 @@ namespace Renravik.Gaming.Utils.Yasm
             if (JunctionPoint.Exists(Parameters.SourceFolder.Path))
                 JunctionPoint.Delete(Parameters.SourceFolder.Path);
 
-            // Create sub folders
+            // Create the source folder and its sub folders
+            Directory.CreateDirectory(Parameters.SourceFolder.Path);
             string[] directories = Directory.GetDirectories(Parameters.DestinationFolder, "*", SearchOption.AllDirectories);
 
             foreach (string dirName in directories)

@@ -9,7 +9,7 @@ namespace Renravik.Gaming.Utils.Yasm
     public class Settings : SettingsUI
     {
         public Settings()
-            : base(StorageType.Disk)
+            : base(StorageType.XML)
         {
 
         }
