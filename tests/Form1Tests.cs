@@ -188,7 +188,7 @@ namespace Renravik.Tests
                 // Mono cannot then hand the file to the desktop, so only the file is checked.
                 ToolStripItemCollection menu = ((ToolStripDropDownItem)form.Tool("toolStripDropDownButton1")).DropDownItems;
                 Record.Exception(() => menu["openLogFileToolStripMenuItem"].PerformClick());
-                FileInfo file = new DirectoryInfo(Path.GetTempPath()).GetFiles("*.log")
+                FileInfo file = new DirectoryInfo(Path.GetTempPath()).GetFiles("*.tmp.log")
                     .Where(f => f.LastWriteTime >= before).OrderBy(f => f.LastWriteTime).Last();
                 Assert.Equal(lines, File.ReadAllLines(file.FullName));
                 file.Delete();
