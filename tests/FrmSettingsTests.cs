@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using IXVEVO.EnterpriseServices.Settings;
@@ -92,6 +93,8 @@ namespace Renravik.Tests
 
                 Assert.False(dialog.Controls.Find("tbSettingValue", true).First().Visible);
                 Assert.True(dialog.Controls.Find("lvSettings", true).First().Visible);
+                tabs.SelectedIndex = 1;
+                Assert.Equal(tabs.TabPages[0].PointToScreen(Point.Empty), tab.PointToScreen(Point.Empty));
             }
         }
     }

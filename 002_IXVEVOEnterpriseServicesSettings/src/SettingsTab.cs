@@ -514,9 +514,8 @@ namespace IXVEVO.EnterpriseServices.Settings
       {
         return length;
       }
-      // Needs a window handle; the Graphics is not disposed here.
-      var g = CreateGraphics();
-      length = (int)g.MeasureString(text, font).Width;
+      // Measured without a window handle, so the tab's window is not created before it sits on the dialog.
+      length = TextRenderer.MeasureText(text, font).Width;
       return length;
     }
     #endregion
