@@ -30,7 +30,7 @@ namespace Renravik.Tests
         /// Clones as the main window does after a refresh: the pair's junction target says which
         /// way the files go. Returns the messages of the steps and errors.
         /// </summary>
-        private List<string> Clone()
+        private List<string> Clone(string cancelAt = null)
         {
             FolderPair pair = new FolderPair(m_game, m_target);
             if (JunctionPoint.Exists(m_game))
@@ -38,7 +38,11 @@ namespace Renravik.Tests
 
             List<string> log = new List<string>();
             DirectoryCloner cloner = new DirectoryCloner(pair);
-            cloner.FileCloneTaskStarted += (s, e) => log.Add(e.Message);
+            cloner.FileCloneTaskStarted += (s, e) =>
+            {
+                log.Add(e.Message);
+                cloner.IsTaskCancelled |= cancelAt != null && e.Message.StartsWith(cancelAt);
+            };
             cloner.FileCloneErrorOccurred += (s, e) => log.Add("Error - " + e.Exception.Message);
             cloner.Clone();
             return log;
@@ -80,6 +84,19 @@ namespace Renravik.Tests
             Assert.Equal("exe", File.ReadAllText(Path.Combine(m_game, "game.exe")));
             Assert.Equal(m_game, JunctionPoint.GetTarget(target));
             Assert.Contains("Junction: " + target + " -> " + m_game, log);
+        }
+
+        [Fact]
+        public void Clone_CancelledOnceTheDeleteHasBegunStillLinksEachWay()
+        {
+            MakeGame();
+            string moved = Path.Combine(m_target, "Game1");
+
+            Clone("Delete");
+            Assert.Equal(moved, JunctionPoint.GetTarget(m_game));
+
+            Clone("Delete");
+            Assert.Equal(m_game, JunctionPoint.GetTarget(moved));
         }
 
         [Fact]

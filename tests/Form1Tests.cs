@@ -133,6 +133,10 @@ namespace Renravik.Tests
                 form.RefreshFolders(m_source, m_target);
                 Assert.Equal(new[] { m_source + "|" + m_target }, form.Store.GetValues(Settings.KeyNames.YASM_FOLDER_PAIRS));
                 Assert.StartsWith("Refreshed source directory. Found 0 folders", form.Status);
+
+                form.Scan(missing, m_target);
+                Assert.StartsWith("Error - ", form.Status);
+                Assert.True(form.Tool("tspBtnRefresh").Enabled);
             }
         }
 

@@ -103,6 +103,10 @@ namespace Renravik.Tests
             store.Create("source", "%RENRAVIK_GAMES%/steam");
 
             Assert.Equal("/srv/games/steam", store.Get("source").Value.Text);
+            store.Create("source", "%RENRAVIK_GAMES%/gog");
+            Assert.Equal("/srv/games/gog", store.GetValue("source"));
+            store.Save();
+            Assert.Contains("value=\"%RENRAVIK_GAMES%/gog\"", File.ReadAllText(store.FullPath));
         }
 
         [Fact]
@@ -114,6 +118,11 @@ namespace Renravik.Tests
             string text = new VariableSubstitutor().Substitute("%Caption% on %NumberOfProcessors% cores, %RENRAVIK_DISK% %MachineName% [%NoSuchName%]");
 
             Assert.Equal(string.Format("{0} on {1} cores, ssd {2} []", caption, Environment.ProcessorCount, Environment.MachineName), text);
+
+            Win32_ComputerSystem computer = new Win32_ComputerSystem();
+            string value;
+            Assert.False(computer.TryGetProperty("NoSuchName", out value));
+            Assert.Equal("SELECT * FROM Win32_ComputerSystem", computer.Query);
         }
 
         [Fact]
@@ -123,6 +132,10 @@ namespace Renravik.Tests
 
             Assert.Equal("ab", substitutor.SubstituteShallow("a%RENRAVIK_NO_SUCH%b"));
             Assert.Equal("50% off", substitutor.SubstituteShallow("50% off"));
+
+            VariableSubstitutor fromObject = new VariableSubstitutor();
+            fromObject.Order.Add(new Value("greeting", "hello"));
+            Assert.Equal("hello", fromObject.Substitute("%text%"));
         }
 
         [Fact]
@@ -149,7 +162,7 @@ namespace Renravik.Tests
 
             pair.Delimiter = "#";
             Assert.Equal(game + "#/disk/Game1", pair.ToString());
-            Assert.Equal(new KeyValuePair<string, string>("/x", "/y"), pair.ToKeyValuePair("/x#/y", "ignored"));
+            Assert.Equal(new KeyValuePair<string, string>("/x", "/y"), pair.ToKeyValuePair("/x#/y", "#"));
             Assert.Equal("/x", pair.SourceFolder.Path);
             Assert.Equal(default(KeyValuePair<string, string>), pair.ToKeyValuePair("/only", "#"));
         }
@@ -172,6 +185,13 @@ namespace Renravik.Tests
             store.AllSettings.Add(new Setting("Color", "red"));
             store.AllSettings.Add(new Setting("color", "blue"));
             Assert.Equal("red", store.AllSettings.Single().Value.Text);
+            store.Create("COLOR", "green", "The colour.");
+            Assert.Equal("green", store.GetValue("color"));
+
+            AllSettings copy = (AllSettings)store.AllSettings.Clone();
+            copy.Single().Value.Text = "blue";
+            Assert.Equal("green", store.GetValue("color"));
+            Assert.Equal("The colour.", copy.Single().Description);
 
             Setting setting;
             Assert.False(store.TryGet("size", out setting, "9"));

@@ -74,6 +74,18 @@ namespace Renravik.Tests
             Wait();
         }
 
+        /// <summary>
+        /// Scans the folders past the checks a refresh makes first, as when the source goes away
+        /// after them.
+        /// </summary>
+        public void Scan(string source, string target)
+        {
+            Find<ComboBox>("cbSourceFolder").Text = source;
+            Find<TextBox>("txtTargetFolder").Text = target;
+            BeginRefreshListView();
+            Wait();
+        }
+
         protected override void FileCloneTaskStarted(object sender, DirectoryCloneEventArgs e)
         {
             base.FileCloneTaskStarted(sender, e);

@@ -332,7 +332,8 @@ namespace IXVEVO.EnterpriseServices.Settings
 
 
         /// <summary>
-        /// Empty or null text is reported as zero pixels without creating a Graphics object.
+        /// Empty or null text is reported as zero pixels without creating a Graphics object; any
+        /// other text is measured with one that is disposed afterwards.
         /// </summary>
         protected internal virtual int StringLengthInPixels(string text, Font font)
         {
@@ -343,8 +344,10 @@ namespace IXVEVO.EnterpriseServices.Settings
                 return length;
             }
 
-            var g = this.CreateGraphics();
-            length = (int)g.MeasureString(text, font).Width;
+            using (var g = this.CreateGraphics())
+            {
+                length = (int)g.MeasureString(text, font).Width;
+            }
 
             return length;
         }
@@ -698,8 +701,10 @@ namespace IXVEVO.EnterpriseServices.Settings
 
         protected internal virtual int GetTextLengthInPixels(string text, Font font)
         {
-            var g = this.CreateGraphics();
-            return (int)g.MeasureString(text, font).Width;  
+            using (var g = this.CreateGraphics())
+            {
+                return (int)g.MeasureString(text, font).Width;
+            }
         }
 
 

@@ -183,10 +183,11 @@ namespace IXVEVO.EnterpriseServices.Settings
         /// <param name="setting">A setting object</param>
         public Setting(Setting setting)
         {
-            // The value list is shared, not copied. Changing the values of the copy also changes
-            // the source setting. The description is not copied, so it stays null.
+            // The values are copied one by one, and the description with them, so changing the
+            // copy leaves the source setting as it was.
             _name = setting.Key;
-            _values = setting.Values;
+            _description = setting.Description;
+            _values = setting.Values.Select(v => new Value(v.Name, v.Text)).ToList();
         }
 
         /// <summary>
@@ -242,8 +243,8 @@ namespace IXVEVO.EnterpriseServices.Settings
         }
 
         /// <summary>
-        /// Copies a list by building a new Setting around each entry. Those entries still share
-        /// their value lists with the source, and descriptions are not carried over.
+        /// Copies a list by building a new Setting around each entry, with its own values and
+        /// description.
         /// </summary>
         public AllSettings(IObjectList<Setting> allSettings)
         {
@@ -761,15 +762,17 @@ namespace IXVEVO.EnterpriseServices.Settings
         {
             Setting foundSetting = null;
 
-            // The key must match exactly, case included. SingleOrDefault throws if two entries
-            // match, and a null entry in the list would throw here as well.
-            foundSetting = AllSettings.Where(q => q.Key == key).SingleOrDefault();
+            // The key matches without regard to case, as AllSettings.Add keeps keys unique that
+            // way. SingleOrDefault throws if two entries match, and a null entry in the list would
+            // throw here as well.
+            foundSetting = AllSettings.Where(q => string.Equals(q.Key, key, StringComparison.OrdinalIgnoreCase)).SingleOrDefault();
 
             // Try to evaluate any substitution values
             if (SubstitutionEngine != null && foundSetting != null)
             {
-                // Substitution writes its result back into the stored values, so after a Get the
-                // original placeholders are gone. A later Save stores the expanded text.
+                // Substitution fills a copy, so the stored values keep their placeholders and a
+                // later Save stores them as they were.
+                foundSetting = new Setting(foundSetting);
                 for (var i = 0; i < foundSetting.Values.Count; i++)
                 {
                     foundSetting.Values[i].Text = SubstitutionEngine.Substitute(foundSetting.Values[i].Text, 5);
@@ -787,9 +790,11 @@ namespace IXVEVO.EnterpriseServices.Settings
         {
             Setting foundSetting = Get(key);
 
+            // Get hands back a copy when a substitution engine is set, so the stored entry is
+            // removed by its key.
             if (foundSetting != null)
             {
-                AllSettings.Remove(foundSetting);
+                AllSettings.RemoveAll(q => q.Key == foundSetting.Key);
             }
         }
 

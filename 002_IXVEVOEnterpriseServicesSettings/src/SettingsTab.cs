@@ -204,23 +204,28 @@ namespace IXVEVO.EnterpriseServices.Settings
     /// </summary>
     protected internal virtual void InsertSettingsListItems()
     {
-      // BeginUpdate and EndUpdate stop the list repainting for every added row; an exception
-      // before EndUpdate would leave painting suspended.
+      // BeginUpdate and EndUpdate stop the list repainting for every added row; EndUpdate runs
+      // in a finally, so an exception while listing does not leave painting suspended.
       lvSettings.BeginUpdate();
-      lvSettings.Items.Clear();
-
-      ListViewItem lvItem;
-      foreach (var setting in Settings.AllSettings)
+      try
       {
-        lvItem = new ListViewItem(setting.Key) { Tag = setting };
-        lvItem.SubItems.Add(new ListViewItem.ListViewSubItem { Text = setting.Value.Text });
-        SetListViewItemProperties(lvItem);
-        lvSettings.Items.Add(lvItem);
+        lvSettings.Items.Clear();
+
+        ListViewItem lvItem;
+        foreach (var setting in Settings.AllSettings)
+        {
+          lvItem = new ListViewItem(setting.Key) { Tag = setting };
+          lvItem.SubItems.Add(new ListViewItem.ListViewSubItem { Text = setting.Value.Text });
+          SetListViewItemProperties(lvItem);
+          lvSettings.Items.Add(lvItem);
+        }
+
+        TrySizeListViewColumns();
       }
-
-      TrySizeListViewColumns();
-
-      lvSettings.EndUpdate();
+      finally
+      {
+        lvSettings.EndUpdate();
+      }
       Update();
     }
 

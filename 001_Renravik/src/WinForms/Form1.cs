@@ -218,8 +218,10 @@ namespace Renravik.WinForms
       try
       {
         // Stored as "width,height,x,y"; RestoreWindow reads the parts back in this same order.
-        // Example: a 788x666 window at (100, 50) is saved as "788,666,100,50".
-        Settings.WindowPosition = string.Format("{0},{1},{2},{3}", Width, Height, Location.X, Location.Y);
+        // Example: a 788x666 window at (100, 50) is saved as "788,666,100,50". A minimized or
+        // maximized window saves the size and place it has when restored to normal.
+        System.Drawing.Rectangle bounds = WindowState == FormWindowState.Normal ? Bounds : RestoreBounds;
+        Settings.WindowPosition = string.Format("{0},{1},{2},{3}", bounds.Width, bounds.Height, bounds.X, bounds.Y);
         Settings.WindowState = Convert.ToString(WindowState);
 
         Settings.Save();
@@ -490,19 +492,28 @@ namespace Renravik.WinForms
       List<FolderPair> sourceDirectories = new List<FolderPair>();
       // This runs off the UI thread: it must not touch any control and reports back only by
       // raising ListViewRefreshed. GetDirectories throws if the source has vanished since
-      // validation, and that exception ends this thread unhandled.
-      foreach (string dir in Directory.GetDirectories(args.Source))
+      // validation, and measuring throws for a folder that can't be read; the scan then ends and
+      // reports the folders found so far with the error.
+      try
       {
-        FolderPair folderPair = new FolderPair(dir, args.Destination);
-        // Computing the size walks the whole folder tree, which is why the refresh runs on a
-        // background thread.
-        folderPair.SourceFolder.FormattedSize = folderPair.SourceFolder.GetReadableFileSize();
+        foreach (string dir in Directory.GetDirectories(args.Source))
+        {
+          FolderPair folderPair = new FolderPair(dir, args.Destination);
+          // Computing the size walks the whole folder tree, which is why the refresh runs on a
+          // background thread.
+          folderPair.SourceFolder.FormattedSize = folderPair.SourceFolder.GetReadableFileSize();
 
-        // is this a junction point? if so: get the target.
-        if (JunctionPoint.Exists(folderPair.SourceFolder.Path))
-          folderPair.SourceFolder.JunctionPointTarget = JunctionPoint.GetTarget(folderPair.SourceFolder.Path);
+          // is this a junction point? if so: get the target.
+          if (JunctionPoint.Exists(folderPair.SourceFolder.Path))
+            folderPair.SourceFolder.JunctionPointTarget = JunctionPoint.GetTarget(folderPair.SourceFolder.Path);
 
-        sourceDirectories.Add(folderPair);
+          sourceDirectories.Add(folderPair);
+        }
+      }
+      catch (Exception ex)
+      {
+        RaiseListViewRefreshed(new RefreshEventArgs(sourceDirectories, "Error - " + ex.Message));
+        return;
       }
 
       RefreshEventArgs refreshEventArgs = new RefreshEventArgs
@@ -1161,10 +1172,12 @@ namespace Renravik.WinForms
     // is necessary or not.
     protected internal virtual int GetTextLengthInPixels(string text, System.Drawing.Font font)
     {
-      // A new Graphics object is created for every measurement and is not disposed; the truncation
-      // loop calls this once per removed character.
-      System.Drawing.Graphics graphics = this.CreateGraphics();
-      return (int)graphics.MeasureString(text, font).Width;
+      // A new Graphics object is created for every measurement and disposed after it; the
+      // truncation loop calls this once per removed character.
+      using (System.Drawing.Graphics graphics = this.CreateGraphics())
+      {
+        return (int)graphics.MeasureString(text, font).Width;
+      }
     }
 
     // Called whenever the size of the StatusStrip changes, which could happen if, for example, the window is resized by

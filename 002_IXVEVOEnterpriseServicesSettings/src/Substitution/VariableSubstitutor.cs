@@ -233,9 +233,7 @@ namespace IXVEVO.EnterpriseServices.Settings.Substitution
                     {
                         if (p.Name.Equals(varName, StringComparison.InvariantCultureIgnoreCase))
                         {
-                            value =
-                                target.GetType().InvokeMember(varName, BindingFlags.GetProperty, null, target, null).ToString
-                                    ();
+                            value = p.GetValue(target, null).ToString();
                             // ToString on a null property value throws first, and the catch leaves
                             // found false.
                             if (value == null)

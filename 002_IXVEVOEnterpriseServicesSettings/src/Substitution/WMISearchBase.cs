@@ -71,16 +71,22 @@ namespace IXVEVO.EnterpriseServices.Settings.Substitution
                 foreach (ManagementBaseObject o in s.Get())
                 {
                     // Query is temporarily rewritten to select only this property and then put
-                    // back before the break. This edit happens after the searcher has already run,
-                    // so the search itself always uses the unmodified Query.
+                    // back before the break, even when reading the property throws. This edit
+                    // happens after the searcher has already run, so the search itself always uses
+                    // the unmodified Query.
                     Query = Query.Replace("SELECT *", "SELECT " + name);
 
                     using (var m = (ManagementObject)o)
                     {
-                        value = m.GetPropertyValue(name).ToString();
-                        result = true;
-
-                        Query = Query.Replace("SELECT " + name, "SELECT *");
+                        try
+                        {
+                            value = m.GetPropertyValue(name).ToString();
+                            result = true;
+                        }
+                        finally
+                        {
+                            Query = Query.Replace("SELECT " + name, "SELECT *");
+                        }
 
                         break;
                     }

@@ -244,28 +244,32 @@ namespace Renravik.Gaming.Utils.Yasm
 
         protected internal void OnFileCloneJobCompleted(DirectoryCloneEventArgs e)
         {
-            // The field is read twice, so a handler removed on another thread between the check
-            // and the call can still be invoked.
-            if (this.FileCloneJobCompletedEvent != null)
-                this.FileCloneJobCompletedEvent(this, e);
+            // The field is read once into a local, so a handler removed on another thread between
+            // the check and the call cannot leave a null to invoke.
+            FileCloneJobCompletedEventHandler handler = this.FileCloneJobCompletedEvent;
+            if (handler != null)
+                handler(this, e);
         }
 
         protected internal void OnFileCloneTaskCompleted(DirectoryCloneEventArgs e)
         {
-            if (this.FileCloneTaskCompletedEvent != null)
-                this.FileCloneTaskCompletedEvent(this, e);
+            FileCloneTaskCompletedEventHandler handler = this.FileCloneTaskCompletedEvent;
+            if (handler != null)
+                handler(this, e);
         }
 
         protected internal void OnFileCloneTaskErrorOccurred(FileCloneErrorEventArgs e)
         {
-            if (this.FileCloneErrorOccurredEvent != null)
-                this.FileCloneErrorOccurredEvent(this, e);
+            FileCloneErrorEventHandler handler = this.FileCloneErrorOccurredEvent;
+            if (handler != null)
+                handler(this, e);
         }
 
         protected internal void OnFileCloneTaskStarted(DirectoryCloneEventArgs e)
         {
-            if (this.FileCloneTaskStartedEvent != null)
-                this.FileCloneTaskStartedEvent(this, e);
+            FileCloneTaskStartedEventHandler handler = this.FileCloneTaskStartedEvent;
+            if (handler != null)
+                handler(this, e);
         }
 
         /// <summary>
@@ -323,11 +327,8 @@ namespace Renravik.Gaming.Utils.Yasm
             debugMessage = string.Format("Delete: {0}", Parameters.SourceFolder.Path);
             OnFileCloneTaskStarted(new DirectoryCloneEventArgs(Parameters, debugMessage));
             // Recursive delete of the whole source tree. After this step the destination holds the
-            // only copy.
+            // only copy, so the link below is made even when the task has been cancelled.
             Directory.Delete(Parameters.SourceFolder.Path, true);
-
-            if (IsTaskCancelled)
-                return;
 
             // Create the junction point 
             debugMessage = string.Format("Junction: {0}-> {1}", Parameters.SourceFolder.Path, Parameters.DestinationFolder);
@@ -388,11 +389,9 @@ namespace Renravik.Gaming.Utils.Yasm
             // Delete destination folder
             debugMessage = string.Format("Delete: {0}", Parameters.DestinationFolder);
             OnFileCloneTaskStarted(new DirectoryCloneEventArgs(Parameters, debugMessage));
-            // After this delete the source path holds the only copy of the files.
+            // After this delete the source path holds the only copy of the files, so the link below
+            // is made even when the task has been cancelled.
             Directory.Delete(Parameters.DestinationFolder, true);
-
-            if (IsTaskCancelled)
-                return;
 
             // Create the junction point
             debugMessage = string.Format("Junction: {0} -> {1}", Parameters.DestinationFolder, Parameters.SourceFolder.Path);
@@ -551,8 +550,9 @@ namespace Renravik.Gaming.Utils.Yasm
         }
 
         /// <summary>
-        /// Overwrites this instance's source and destination. Split uses the Delimiter property,
-        /// and the destination is taken as given, without the source folder name appended.
+        /// Overwrites this instance's source and destination. Split uses the given delimiter, or the
+        /// Delimiter property when none is given, and the destination is taken as given, without
+        /// the source folder name appended.
         /// </summary>
         public virtual KeyValuePair<string, string> ToKeyValuePair(string folderPairString, string delimiter)
         {
@@ -564,7 +564,7 @@ namespace Renravik.Gaming.Utils.Yasm
 
             // Empty pieces are dropped, so "C:\A||D:\B" still yields two parts. Parts after the
             // second are ignored.
-            string[] folders = folderPairString.Split(new string[] { Delimiter }, StringSplitOptions.RemoveEmptyEntries);
+            string[] folders = folderPairString.Split(new string[] { string.IsNullOrEmpty(delimiter) ? Delimiter : delimiter }, StringSplitOptions.RemoveEmptyEntries);
 
             // An empty or one-part string gives a default pair with null key and value.
             if (folders.Length < 2)
