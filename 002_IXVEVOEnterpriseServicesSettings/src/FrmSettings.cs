@@ -333,7 +333,7 @@ namespace IXVEVO.EnterpriseServices.Settings
 
         /// <summary>
         /// Empty or null text is reported as zero pixels without creating a Graphics object; any
-        /// other text is measured with one that is disposed afterwards.
+        /// other text is measured by GetTextLengthInPixels.
         /// </summary>
         protected internal virtual int StringLengthInPixels(string text, Font font)
         {
@@ -344,10 +344,7 @@ namespace IXVEVO.EnterpriseServices.Settings
                 return length;
             }
 
-            using (var g = this.CreateGraphics())
-            {
-                length = (int)g.MeasureString(text, font).Width;
-            }
+            length = GetTextLengthInPixels(text, font);
 
             return length;
         }
