@@ -49,29 +49,29 @@ namespace Renravik.Gaming.Utils.Yasm
                 // Lock-free add. The new delegate list is built from a snapshot and swapped in
                 // only if the field still holds that snapshot. Otherwise the loop retries with the
                 // value another thread just stored, so concurrent subscribers are not lost.
-                FileCloneErrorEventHandler handler2;
-                FileCloneErrorEventHandler fileCloneErrorOccurredEvent = FileCloneErrorOccurredEvent;
+                FileCloneErrorEventHandler snapshot;
+                FileCloneErrorEventHandler current = FileCloneErrorOccurredEvent;
                 do
                 {
-                    handler2 = fileCloneErrorOccurredEvent;
-                    FileCloneErrorEventHandler handler3 = (FileCloneErrorEventHandler)Delegate.Combine(handler2, value);
-                    fileCloneErrorOccurredEvent = Interlocked.CompareExchange<FileCloneErrorEventHandler>(ref FileCloneErrorOccurredEvent, handler3, handler2);
+                    snapshot = current;
+                    FileCloneErrorEventHandler updated = (FileCloneErrorEventHandler)Delegate.Combine(snapshot, value);
+                    current = Interlocked.CompareExchange<FileCloneErrorEventHandler>(ref FileCloneErrorOccurredEvent, updated, snapshot);
                 }
-                while (fileCloneErrorOccurredEvent != handler2);
+                while (current != snapshot);
             }
             remove
             {
                 // Same compare-and-swap retry as add, but Delegate.Remove builds the list without
                 // the handler.
-                FileCloneErrorEventHandler handler2;
-                FileCloneErrorEventHandler fileCloneErrorOccurredEvent = FileCloneErrorOccurredEvent;
+                FileCloneErrorEventHandler snapshot;
+                FileCloneErrorEventHandler current = FileCloneErrorOccurredEvent;
                 do
                 {
-                    handler2 = fileCloneErrorOccurredEvent;
-                    FileCloneErrorEventHandler handler3 = (FileCloneErrorEventHandler)Delegate.Remove(handler2, value);
-                    fileCloneErrorOccurredEvent = Interlocked.CompareExchange<FileCloneErrorEventHandler>(ref FileCloneErrorOccurredEvent, handler3, handler2);
+                    snapshot = current;
+                    FileCloneErrorEventHandler updated = (FileCloneErrorEventHandler)Delegate.Remove(snapshot, value);
+                    current = Interlocked.CompareExchange<FileCloneErrorEventHandler>(ref FileCloneErrorOccurredEvent, updated, snapshot);
                 }
-                while (fileCloneErrorOccurredEvent != handler2);
+                while (current != snapshot);
             }
         }
 
@@ -81,27 +81,27 @@ namespace Renravik.Gaming.Utils.Yasm
             add
             {
                 // Same compare-and-swap retry loop as the error event's accessors.
-                FileCloneJobCompletedEventHandler handler2;
-                FileCloneJobCompletedEventHandler fileCloneJobCompletedEvent = FileCloneJobCompletedEvent;
+                FileCloneJobCompletedEventHandler snapshot;
+                FileCloneJobCompletedEventHandler current = FileCloneJobCompletedEvent;
                 do
                 {
-                    handler2 = fileCloneJobCompletedEvent;
-                    FileCloneJobCompletedEventHandler handler3 = (FileCloneJobCompletedEventHandler)Delegate.Combine(handler2, value);
-                    fileCloneJobCompletedEvent = Interlocked.CompareExchange<FileCloneJobCompletedEventHandler>(ref FileCloneJobCompletedEvent, handler3, handler2);
+                    snapshot = current;
+                    FileCloneJobCompletedEventHandler updated = (FileCloneJobCompletedEventHandler)Delegate.Combine(snapshot, value);
+                    current = Interlocked.CompareExchange<FileCloneJobCompletedEventHandler>(ref FileCloneJobCompletedEvent, updated, snapshot);
                 }
-                while (fileCloneJobCompletedEvent != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                FileCloneJobCompletedEventHandler handler2;
-                FileCloneJobCompletedEventHandler fileCloneJobCompletedEvent = FileCloneJobCompletedEvent;
+                FileCloneJobCompletedEventHandler snapshot;
+                FileCloneJobCompletedEventHandler current = FileCloneJobCompletedEvent;
                 do
                 {
-                    handler2 = fileCloneJobCompletedEvent;
-                    FileCloneJobCompletedEventHandler handler3 = (FileCloneJobCompletedEventHandler)Delegate.Remove(handler2, value);
-                    fileCloneJobCompletedEvent = Interlocked.CompareExchange<FileCloneJobCompletedEventHandler>(ref FileCloneJobCompletedEvent, handler3, handler2);
+                    snapshot = current;
+                    FileCloneJobCompletedEventHandler updated = (FileCloneJobCompletedEventHandler)Delegate.Remove(snapshot, value);
+                    current = Interlocked.CompareExchange<FileCloneJobCompletedEventHandler>(ref FileCloneJobCompletedEvent, updated, snapshot);
                 }
-                while (fileCloneJobCompletedEvent != handler2);
+                while (current != snapshot);
             }
         }
 
@@ -111,27 +111,27 @@ namespace Renravik.Gaming.Utils.Yasm
             add
             {
                 // Same compare-and-swap retry loop as the error event's accessors.
-                FileCloneTaskCompletedEventHandler handler2;
-                FileCloneTaskCompletedEventHandler fileCloneTaskCompletedEvent = FileCloneTaskCompletedEvent;
+                FileCloneTaskCompletedEventHandler snapshot;
+                FileCloneTaskCompletedEventHandler current = FileCloneTaskCompletedEvent;
                 do
                 {
-                    handler2 = fileCloneTaskCompletedEvent;
-                    FileCloneTaskCompletedEventHandler handler3 = (FileCloneTaskCompletedEventHandler)Delegate.Combine(handler2, value);
-                    fileCloneTaskCompletedEvent = Interlocked.CompareExchange<FileCloneTaskCompletedEventHandler>(ref FileCloneTaskCompletedEvent, handler3, handler2);
+                    snapshot = current;
+                    FileCloneTaskCompletedEventHandler updated = (FileCloneTaskCompletedEventHandler)Delegate.Combine(snapshot, value);
+                    current = Interlocked.CompareExchange<FileCloneTaskCompletedEventHandler>(ref FileCloneTaskCompletedEvent, updated, snapshot);
                 }
-                while (fileCloneTaskCompletedEvent != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                FileCloneTaskCompletedEventHandler handler2;
-                FileCloneTaskCompletedEventHandler fileCloneTaskCompletedEvent = FileCloneTaskCompletedEvent;
+                FileCloneTaskCompletedEventHandler snapshot;
+                FileCloneTaskCompletedEventHandler current = FileCloneTaskCompletedEvent;
                 do
                 {
-                    handler2 = fileCloneTaskCompletedEvent;
-                    FileCloneTaskCompletedEventHandler handler3 = (FileCloneTaskCompletedEventHandler)Delegate.Remove(handler2, value);
-                    fileCloneTaskCompletedEvent = Interlocked.CompareExchange<FileCloneTaskCompletedEventHandler>(ref FileCloneTaskCompletedEvent, handler3, handler2);
+                    snapshot = current;
+                    FileCloneTaskCompletedEventHandler updated = (FileCloneTaskCompletedEventHandler)Delegate.Remove(snapshot, value);
+                    current = Interlocked.CompareExchange<FileCloneTaskCompletedEventHandler>(ref FileCloneTaskCompletedEvent, updated, snapshot);
                 }
-                while (fileCloneTaskCompletedEvent != handler2);
+                while (current != snapshot);
             }
         }
 
@@ -141,27 +141,27 @@ namespace Renravik.Gaming.Utils.Yasm
             add
             {
                 // Same compare-and-swap retry loop as the error event's accessors.
-                FileCloneTaskStartedEventHandler handler2;
-                FileCloneTaskStartedEventHandler fileCloneTaskStartedEvent = FileCloneTaskStartedEvent;
+                FileCloneTaskStartedEventHandler snapshot;
+                FileCloneTaskStartedEventHandler current = FileCloneTaskStartedEvent;
                 do
                 {
-                    handler2 = fileCloneTaskStartedEvent;
-                    FileCloneTaskStartedEventHandler handler3 = (FileCloneTaskStartedEventHandler)Delegate.Combine(handler2, value);
-                    fileCloneTaskStartedEvent = Interlocked.CompareExchange<FileCloneTaskStartedEventHandler>(ref FileCloneTaskStartedEvent, handler3, handler2);
+                    snapshot = current;
+                    FileCloneTaskStartedEventHandler updated = (FileCloneTaskStartedEventHandler)Delegate.Combine(snapshot, value);
+                    current = Interlocked.CompareExchange<FileCloneTaskStartedEventHandler>(ref FileCloneTaskStartedEvent, updated, snapshot);
                 }
-                while (fileCloneTaskStartedEvent != handler2);
+                while (current != snapshot);
             }
             remove
             {
-                FileCloneTaskStartedEventHandler handler2;
-                FileCloneTaskStartedEventHandler fileCloneTaskStartedEvent = FileCloneTaskStartedEvent;
+                FileCloneTaskStartedEventHandler snapshot;
+                FileCloneTaskStartedEventHandler current = FileCloneTaskStartedEvent;
                 do
                 {
-                    handler2 = fileCloneTaskStartedEvent;
-                    FileCloneTaskStartedEventHandler handler3 = (FileCloneTaskStartedEventHandler)Delegate.Remove(handler2, value);
-                    fileCloneTaskStartedEvent = Interlocked.CompareExchange<FileCloneTaskStartedEventHandler>(ref FileCloneTaskStartedEvent, handler3, handler2);
+                    snapshot = current;
+                    FileCloneTaskStartedEventHandler updated = (FileCloneTaskStartedEventHandler)Delegate.Remove(snapshot, value);
+                    current = Interlocked.CompareExchange<FileCloneTaskStartedEventHandler>(ref FileCloneTaskStartedEvent, updated, snapshot);
                 }
-                while (fileCloneTaskStartedEvent != handler2);
+                while (current != snapshot);
             }
         }
 
