@@ -625,7 +625,6 @@ namespace IXVEVO.EnterpriseServices.Settings
             statusStrip.ShowItemToolTips = false;
             var textLength = GetTextLengthInPixels(text, statusLabel.Font);
 
-            var size = statusStrip.SizeGripBounds;
             int gripLength = statusStrip.SizeGripBounds.Width;
 
             var iconLength = statusLabel.Image == null ? 0 : statusLabel.Image.Width;

@@ -687,7 +687,6 @@ namespace IXVEVO.EnterpriseServices.Settings
         public virtual string GetValue(string key, string defaultValue)
         {
             string val = GetValue(key);
-            ;
             // An empty stored value is treated the same as a missing one, so the key is
             // overwritten with the default.
             if (string.IsNullOrEmpty(val))

@@ -113,7 +113,7 @@ namespace IXVEVO.EnterpriseServices.Settings
     }
 
     public SettingsTab(SettingsIO settings)
-      : this(settings, (string)null)
+      : this(settings, null)
     {
     }
 

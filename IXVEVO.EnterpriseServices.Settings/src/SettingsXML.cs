@@ -163,8 +163,7 @@ namespace IXVEVO.EnterpriseServices.Settings
       var doc = XDocument.Load(FullPath);
       var settingElements = doc.Elements("application")
         .Elements("settings")
-        .Elements("setting")
-        .Select(q => q);
+        .Elements("setting");
 
       string key;
       string about;

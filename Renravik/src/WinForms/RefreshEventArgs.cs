@@ -22,7 +22,7 @@ namespace Renravik.WinForms
         public RefreshEventArgs(List<FolderPair> folderPairs, string message)
         {
             FolderPairs = folderPairs;
-            Message = (message);
+            Message = message;
         } //*** END constructor
 
         public virtual List<FolderPair> FolderPairs

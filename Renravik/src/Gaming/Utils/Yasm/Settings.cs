@@ -124,7 +124,7 @@ namespace Renravik.Gaming.Utils.Yasm
         {
             Setting setting = null;
 
-            if (!TryGet("uiFontSize", out setting, "9"))
+            if (!TryGet(KeyNames.UIFONTSIZE, out setting, "9"))
                 Create(setting.Key, setting.Value.Text, "The size of UI fonts.");
 
             if (!TryGet(KeyNames.YASM_FOLDER_PAIRS_DELIMITER, out setting, "|"))
