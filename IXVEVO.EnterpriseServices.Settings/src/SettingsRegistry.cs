@@ -12,7 +12,7 @@ namespace IXVEVO.EnterpriseServices.Settings
         /// <summary>
         /// The default hive used by the parameterless constructor.
         /// </summary>
-        private static readonly RegistryKey _hive = Registry.CurrentUser;
+        private static readonly RegistryKey _defaultHive = Registry.CurrentUser;
 
         private string _keyPath;
         private string _keyName;
@@ -112,7 +112,7 @@ namespace IXVEVO.EnterpriseServices.Settings
         /// <summary>
         /// Constructor that accepts an empty path or whatever is the default
         /// </summary>
-        public SettingsRegistry() : this(_hive)
+        public SettingsRegistry() : this(_defaultHive)
         {
         }
 

@@ -53,24 +53,24 @@ namespace IXVEVO.EnterpriseServices.Settings.Substitution
         /// </summary>
         public virtual string Substitute(string input, Int32 maxDepth = 10)
         {
-            String i = String.Empty;
+            String output = String.Empty;
             String lastInput = String.Empty;
             try
             {
                 lastInput = input;
-                i = SubstituteShallow(input);
-                // The loop body is empty on purpose: each iteration only swaps lastInput and i and
-                // runs one more pass.
+                output = SubstituteShallow(input);
+                // The loop body is empty on purpose: each iteration only swaps lastInput and output
+                // and runs one more pass.
                 for (Int32 compares = 1;
-                          compares < maxDepth && !i.Equals(lastInput, StringComparison.InvariantCultureIgnoreCase);
-                          lastInput = i, i = SubstituteShallow(i), compares++)
+                          compares < maxDepth && !output.Equals(lastInput, StringComparison.InvariantCultureIgnoreCase);
+                          lastInput = output, output = SubstituteShallow(output), compares++)
                 {
                 }
             }
             catch
             {
             }
-            return i;
+            return output;
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace IXVEVO.EnterpriseServices.Settings.Substitution
         /// </summary>
         public virtual string SubstituteShallow(string input)
         {
-            String i = String.Empty;
+            String output = String.Empty;
             if (Order.Count.Equals(0))
             {
                 Order.AddRange(new List<Object>
@@ -154,13 +154,13 @@ namespace IXVEVO.EnterpriseServices.Settings.Substitution
                 Int32 segmentIndex = 0;
                 foreach (String s in segments)
                 {
-                    i += s;
+                    output += s;
                     if (variables.Count > segmentIndex)
                     {
-                        String r = String.Empty;
-                        if (TryGetValue(variables[segmentIndex], out r))
+                        String value = String.Empty;
+                        if (TryGetValue(variables[segmentIndex], out value))
                         {
-                            i += r;
+                            output += value;
                         }
                     }
 
@@ -170,7 +170,7 @@ namespace IXVEVO.EnterpriseServices.Settings.Substitution
             catch
             {
             }
-            return i;
+            return output;
         }
 
         /// <summary>
@@ -426,15 +426,15 @@ namespace IXVEVO.EnterpriseServices.Settings.Substitution
         /// </summary>
         protected virtual String ParseName(String name)
         {
-            String i = name;
+            String result = name;
             try
             {
-                i = name.TrimStart("%".ToCharArray()).TrimEnd("%".ToCharArray());
+                result = name.TrimStart("%".ToCharArray()).TrimEnd("%".ToCharArray());
             }
             catch
             {
             }
-            return i;
+            return result;
         }
 
         #endregion "Methods"
